@@ -123,7 +123,11 @@ namespace Agilent.AgilentU2701A.Interop
                 if (record[i - 1] < Offset && record[i] >= Offset)
                 {
                     last = i - (record[i] - Offset) / (record[i] - record[i - 1]);
-                    first = crossings++ == 0 ? last : first;
+                    if (crossings == 0)
+                    {
+                        first = last;
+                    }
+                    crossings++;
                 }
             }
             if (crossings < 2)
