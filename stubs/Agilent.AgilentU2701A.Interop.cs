@@ -26,7 +26,7 @@ namespace Agilent.AgilentU2701A.Interop
         public Dictionary<string, Channel> Channels = new Dictionary<string, Channel>(StringComparer.OrdinalIgnoreCase);
         public bool Initialized;
         internal double frequency, amplitude;
-        internal Queue<Tuple<int, string>> errors = new Queue<Tuple<int, string>>();
+        internal Queue<string> errors = new Queue<string>();
 
         public AgilentU2701A()
         {
@@ -39,9 +39,8 @@ namespace Agilent.AgilentU2701A.Interop
 
         void IIviDriverUtility.ErrorQuery(ref int errorCode, ref string errorMessage)
         {
-            Tuple<int, string> error = errors.Count > 0 ? errors.Dequeue() : Tuple.Create(0, "No error");
-            errorCode = error.Item1;
-            errorMessage = error.Item2;
+            errorCode = errors.Count > 0 ? -1 : 0;
+            errorMessage = errors.Count > 0 ? errors.Dequeue() : "No error";
         }
 
         public void Initialize(string resourceName, bool idQuery, bool reset, string optionString)
@@ -132,7 +131,7 @@ namespace Agilent.AgilentU2701A.Interop
             }
             if (crossings < 2)
             {
-                driver.errors.Enqueue(Tuple.Create(-1, "No full period in the record"));
+                driver.errors.Enqueue("No full period in the record");
                 return;
             }
             value = (crossings - 1) * points / ((last - first) * driver.Acquisition.TimePerRecord);
