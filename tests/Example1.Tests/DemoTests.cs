@@ -45,8 +45,7 @@ namespace Example1.Tests
         public void PrintsAQueuedErrorBeforeTheLastQuery()
         {
             string output = Run("50 1");
-            int error = output.IndexOf("ErrorQuery        : -");
-            Assert.InRange(error, 0, output.IndexOf("ErrorQuery        : 0, No error"));
+            Assert.InRange(output.IndexOf("ErrorQuery        : -"), 0, output.IndexOf("ErrorQuery        : 0, No error"));
         }
     }
 }
